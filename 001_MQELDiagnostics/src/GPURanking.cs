@@ -1,0 +1,9 @@
+namespace MQELDiagnostics
+{
+  public class GPURanking
+  {
+    public string Name { get; set; }
+
+    public int Config { get; set; }
+  }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace MQELDiagnostics
+{
+  public class GPURankingsFile
+  {
+    public List<GPURanking> Cards { get; set; }
+  }
+}
