@@ -40,7 +40,7 @@ export http_proxy=http://127.0.0.1:$(cat "$scratch/port")
 
 if [ "$mode" = test ]; then
   export STUB_SERVER_FOLDER=$scratch/server
-  headless dotnet test tests
+  headless dotnet test tests "${@:2}"
   exit
 fi
 
@@ -57,7 +57,10 @@ cp "$tool"/* "$scratch/game/Tools/"
 cd "$scratch/game/Tools"
 echo "Running in $PWD"
 if [ "$mode" = tool ]; then
-  headless mono MQELDiagnostics.exe
+  # A process is named after its executable, which under Mono is the runtime: a copy named as the
+  # tool's process is on Windows lets the updater see that the tool runs
+  cp "$(readlink -f "$(command -v mono)")" "$scratch/MQELDiagnostics"
+  headless "$scratch/MQELDiagnostics" MQELDiagnostics.exe
 else
   # The updater starts the tool and ends; the run lasts until the tool ends too
   headless bash -c 'mono MQELDiagnosticsUpdater.exe; while pgrep -f "[M]QELDiagnostics[.]exe" > /dev/null; do sleep 1; done'

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -34,8 +35,25 @@ namespace MQELDiagnostics.Tests
       get { return Path.Combine(Game, relativePath.Replace('\\', '/')); }
     }
 
+    // Mono's WinForms hands work back to the first thread that made a control, so every test runs on this one
+    private static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+
+    static Ui()
+    {
+      Thread thread = new Thread(() =>
+      {
+        foreach(Action action in work.GetConsumingEnumerable())
+        {
+          action();
+        }
+      });
+      thread.IsBackground = true;
+      thread.SetApartmentState(ApartmentState.STA);
+      thread.Start();
+    }
+
     /// <summary>
-    /// Runs the test body on a new UI thread in a fresh copy of the game folder
+    /// Runs the test body on the UI thread in a fresh copy of the game folder
     /// </summary>
     public static void Run(Action<Ui> body)
     {
@@ -45,29 +63,31 @@ namespace MQELDiagnostics.Tests
       string oldDirectory = Environment.CurrentDirectory;
       Environment.CurrentDirectory = ui.Tools;
 
-      Thread thread = new Thread(() =>
+      using(ManualResetEvent done = new ManualResetEvent(false))
       {
-        using(System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
+        work.Add(() =>
         {
-          timer.Tick += (s, e) => ui.AnswerMessageBoxes();
-          timer.Start();
-          try
+          using(System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
           {
-            body(ui);
+            timer.Tick += (s, e) => ui.AnswerMessageBoxes();
+            timer.Start();
+            try
+            {
+              body(ui);
+            }
+            catch(Exception ex)
+            {
+              failure = ex;
+            }
+            foreach(Form form in Application.OpenForms.Cast<Form>().ToList())
+            {
+              form.Dispose();
+            }
           }
-          catch(Exception ex)
-          {
-            failure = ex;
-          }
-          foreach(Form form in Application.OpenForms.Cast<Form>().ToList())
-          {
-            form.Dispose();
-          }
-        }
-      });
-      thread.SetApartmentState(ApartmentState.STA);
-      thread.Start();
-      thread.Join();
+          done.Set();
+        });
+        done.WaitOne();
+      }
 
       Environment.CurrentDirectory = oldDirectory;
       Directory.Delete(ui.Game, true);

@@ -1,5 +1,5 @@
 // Stand-in for System.Management (WMI), whose Mono build throws NotImplementedException.
-// A query for a WMI class answers one object per line of "<class>.txt" beside this assembly,
+// A query for a WMI class answers one object per line of "<class>.txt" in the program's folder,
 // with the line as the object's "Name".
 using System.Collections;
 using System.Collections.Generic;
@@ -29,8 +29,7 @@ namespace System.Management
 
     public ManagementObjectCollection Get()
     {
-      string folder = Path.GetDirectoryName(typeof(ManagementObjectSearcher).Assembly.Location);
-      string[] names = File.ReadAllLines(Path.Combine(folder, query.ClassName + ".txt"));
+      string[] names = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, query.ClassName + ".txt"));
 
       return new ManagementObjectCollection(names.Where(name => name.Trim().Length > 0).Select(name => new ManagementObject(name.Trim())));
     }
