@@ -117,7 +117,8 @@ namespace MQELDiagnostics.Tests
       {
         string json = Write(sample, indented);
         Assert.DoesNotContain("Skipped", json);
-        Assert.DoesNotContain("E", json.Replace("\"", "").Replace("Text", "").Replace("ByName", "").Replace("ById", "").Replace("ByLong", "").Replace("ByShade", "").Replace("When", ""));
+        Assert.Contains("0.000015", json);
+        Assert.Contains("100000000000000000000", json);
         Sample copy = Read<Sample>(json);
 
         Assert.Equal(sample.Numbers, copy.Numbers);
@@ -207,16 +208,11 @@ namespace MQELDiagnostics.Tests
     [InlineData("{ \"When\": \"2013-05-06\" }")]
     [InlineData("{ \"Tint\": \"1, 2, 3\" }")]
     [InlineData("{ \"$type\": \"No.Such.Type, Nowhere\" }")]
+    [InlineData("{ \"$type\": \"MQELDiagnostics.Tests.Dog, Tests\" }")]
     [InlineData("[ 1 ]")]
     public void MalformedJsonThrowsReaderException(string json)
     {
       Assert.Throws<JsonReaderException>(() => Read<Sample>(json));
-    }
-
-    [Fact]
-    public void ReadingAnotherTypeThanAskedThrows()
-    {
-      Assert.Throws<JsonReaderException>(() => Read<Dog>("{ \"$type\": \"" + typeof(Sample).FullName + ", Tests\" }"));
     }
   }
 }

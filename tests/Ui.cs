@@ -14,12 +14,12 @@ using Xunit;
 namespace MQELDiagnostics.Tests
 {
   /// <summary>
-  /// A scratch copy of the stand-in game folder, run from its Tools folder on a UI thread of its
-  /// own, with the message boxes it shows recorded and answered
+  /// A scratch copy of the stand-in game folder, run from its Tools folder on the tests' UI thread,
+  /// with the message boxes it shows recorded and answered
   /// </summary>
   internal sealed class Ui
   {
-    public static readonly string Repo = FindRepo();
+    private static readonly string Repo = FindRepo();
 
     public readonly string Game = Path.Combine(Path.GetTempPath(), "MQELDiagnosticsTest-" + Guid.NewGuid().ToString("N"));
     public readonly List<string> Messages = new List<string>();

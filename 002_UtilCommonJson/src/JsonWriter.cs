@@ -16,7 +16,7 @@ namespace Util.Common.Json {
 
         private readonly Stream stream;
         private readonly bool indented;
-        private Encoding UTF8Encoding = new UTF8Encoding(false);
+        private Encoding UTF8Encoding = Encoding.UTF8;
         private int depth = 0;
         // Whether the object or array being written has no member or item yet.
         private bool first = true;
