@@ -45,18 +45,11 @@ namespace Util.Common.Json {
         }
 
         public void WriteBeginObject() {
-            Write(JsonConstants.BEGIN_OBJECT_TOKEN.ToString());
-            depth++;
-            first = true;
+            WriteBegin(JsonConstants.BEGIN_OBJECT_TOKEN);
         }
 
         public void WriteEndObject() {
-            depth--;
-            if (!first) {
-                WriteNewLine();
-            }
-            Write(JsonConstants.END_OBJECT_TOKEN.ToString());
-            first = false;
+            WriteEnd(JsonConstants.END_OBJECT_TOKEN);
         }
 
         public void WriteMember(string name) {
@@ -174,19 +167,12 @@ namespace Util.Common.Json {
         }
 
         public void WriteEnumerable<T>(IEnumerable<T> values, Action<JsonWriter, T> itemWriter) {
-            Write(JsonConstants.BEGIN_ARRAY_TOKEN.ToString());
-            depth++;
-            first = true;
+            WriteBegin(JsonConstants.BEGIN_ARRAY_TOKEN);
             foreach (T item in values) {
                 WriteSeparator();
                 itemWriter(this, item);
             }
-            depth--;
-            if (!first) {
-                WriteNewLine();
-            }
-            Write(JsonConstants.END_ARRAY_TOKEN.ToString());
-            first = false;
+            WriteEnd(JsonConstants.END_ARRAY_TOKEN);
         }
 
         public void WriteDictionary<K, V>(Dictionary<K, V> dictionary, Action<JsonWriter, K> keyWriter, Action<JsonWriter, V> valueWriter) {
@@ -198,6 +184,21 @@ namespace Util.Common.Json {
                 valueWriter(this, pair.Value);
             }
             WriteEndObject();
+        }
+
+        private void WriteBegin(char token) {
+            Write(token.ToString());
+            depth++;
+            first = true;
+        }
+
+        private void WriteEnd(char token) {
+            depth--;
+            if (!first) {
+                WriteNewLine();
+            }
+            Write(token.ToString());
+            first = false;
         }
 
         /// <summary>
