@@ -1,7 +1,6 @@
 /* Stand-in for the display driver behind user32's EnumDisplaySettings: answers a fixed list of
    display modes, some sizes at two refresh rates, and one current mode.
    Built as libuser32.so, which Mono finds for [DllImport("user32.dll")] through LD_LIBRARY_PATH. */
-#include <string.h>
 
 typedef struct
 {
