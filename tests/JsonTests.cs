@@ -14,6 +14,32 @@ namespace MQELDiagnostics.Tests
     Light = 5
   }
 
+  public enum Level : byte
+  {
+    Low,
+    High = 200
+  }
+
+  /// <summary>
+  /// Members that the constructor sets, and ones that can't be assigned
+  /// </summary>
+  public class Preset
+  {
+    public readonly int Id = 7;
+
+    public Preset()
+    {
+      Tags = new List<string>();
+      Volume = 5;
+    }
+
+    public List<string> Tags { get; }
+
+    public int Volume { get; set; }
+
+    public Level Level { get; set; }
+  }
+
   public class Animal
   {
     public string Name { get; set; }
@@ -152,6 +178,26 @@ namespace MQELDiagnostics.Tests
       Sample copy = Read<Sample>(json);
       Assert.Empty(copy.Numbers);
       Assert.Null(copy.Maybe);
+    }
+
+    [Fact]
+    public void ValuesThatDifferFromTheConstructorsReadBack()
+    {
+      Preset preset = new Preset { Volume = 0, Level = Level.High };
+
+      Preset copy = Read<Preset>(Write(preset, false));
+
+      Assert.Equal(0, copy.Volume);
+      Assert.Equal(Level.High, copy.Level);
+      Assert.Empty(copy.Tags);
+    }
+
+    [Fact]
+    public void ReadsADateWithANegativeOffset()
+    {
+      Sample sample = Read<Sample>("{ \"When\": \"\\/Date(7200000-0130)\\/\" }");
+
+      Assert.Equal(new DateTime(1970, 1, 1, 0, 30, 0, DateTimeKind.Utc), sample.When);
     }
 
     [Fact]

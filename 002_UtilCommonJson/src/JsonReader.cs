@@ -119,6 +119,7 @@ namespace Util.Common.Json
             int digit;
             long value = 0;
             bool more = true;
+            bool afterDigits = false;
 
             while (currentByte != 0) {
                 switch (currentByte) {
@@ -134,9 +135,15 @@ namespace Util.Common.Json
                     case (byte)'9':
                         digit = currentByte - (byte)'0';
                         value = value * 10 + digit;
+                        afterDigits = true;
                         break;
                     case (byte)'-':
-                        sign = -1;
+                        // A '-' after the digits ends the number, as the sign of a date's offset
+                        if (afterDigits) {
+                            more = false;
+                        } else {
+                            sign = -1;
+                        }
                         break;
                     default:
                         more = false;
@@ -320,8 +327,8 @@ namespace Util.Common.Json
             // Accepts only the quoted form "\/Date(ms)\/" or "\/Date(ms+hhmm)\/", with the escaped
             // slashes written literally.
             Expect("\"\\/Date(");
-            // ReadInt64 stops at the first byte that is not a digit or '-', so a '-' right after
-            // the digits is taken into the number and is never seen below as an offset sign.
+            // ReadInt64 stops at the first byte that is not a digit, or at a '-' after the digits,
+            // so that '-' is seen below as the offset sign.
             result = ReadInt64();
             
 
@@ -438,12 +445,13 @@ namespace Util.Common.Json
                 // that member.
                 if (!Accept("null")) {
                     // Converter.Read returning false means the member was not handled. The value
-                    // is then skipped up to the next ',' so the loop below can continue.
+                    // is then skipped up to the next ',' or the closing '}', so the loop below can
+                    // continue.
                     if (!converter.Read(this, obj, memberName)) {
                         // The warning names the requested type, even when "$type" selected a
                         // different converter.
                         logger.Warn(FormatMessage(UNHANDLED_MEMBER_WARNING, memberName, type.Name));
-                        SkipUntil(',');
+                        SkipUntilOr(',', '}');
                     }
                 }
             }
@@ -454,7 +462,7 @@ namespace Util.Common.Json
                 if (!Accept("null")) {
                     if (!converter.Read(this, obj, memberName)) {
                         logger.Warn(FormatMessage(UNHANDLED_MEMBER_WARNING, memberName, type.Name));
-                        SkipUntil(',');
+                        SkipUntilOr(',', '}');
                     }
                 }
             }
@@ -529,17 +537,24 @@ namespace Util.Common.Json
                             b = (byte)'\t';
                             break;
                         case (byte)'u':
-                            b = (byte)ReadUnicodeChar();
+                            char c = ReadUnicodeChar();
+                            // Above 0x7F the character takes two UTF-8 bytes: the first goes in
+                            // here, the second below
+                            if (c >= 0x80) {
+                                stringBuffer[index++] = (byte)(0xC0 | (c >> 6));
+                                c = (char)(0x80 | (c & 0x3F));
+                            }
+                            b = (byte)c;
                             break;
                         default:
-                            throw new JsonReaderException(GetFilepath(), FormatMessage(READ_STRING_ERROR, b));
+                            throw new JsonReaderException(GetFilepath(), FormatMessage(READ_STRING_ERROR, (char)currentByte));
                     }
                 } else {
                     b = currentByte;
                 }
                 // The buffer grows in steps of INITIAL_BUFFER_SIZE and stays at its largest size
-                // for later strings on this reader.
-                if (index == stringBuffer.Length) {
+                // for later strings on this reader. It keeps a byte free for the next escape.
+                if (index + 1 >= stringBuffer.Length) {
                     byte[] temp = new byte[stringBuffer.Length + INITIAL_BUFFER_SIZE];
                     Array.Copy(stringBuffer, 0, temp, 0, stringBuffer.Length);
                     stringBuffer = temp;

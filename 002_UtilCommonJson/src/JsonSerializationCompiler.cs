@@ -33,16 +33,16 @@ namespace Util.Common.Json {
                 lambda = Expression.Lambda<Func<object>>(Expression.Constant(null));
             } else {
                 NewExpression newCtor = Expression.New(type);
-                // Properties with a DefaultValueAttribute, List<>, Dictionary<,> or array type
-                // start filled in, so a new instance has empty collections instead of null.
-                // Expression.Bind needs a settable property, so a get-only property of these kinds
-                // throws when the delegate is built. The query is lazy and is enumerated again by
-                // Any and MemberInit.
-                IEnumerable<MemberBinding> bindings = type.GetProperties().Where(p =>
+                // Settable properties with a DefaultValueAttribute, List<>, Dictionary<,> or array
+                // type start filled in, so a new instance has empty collections instead of null.
+                // Expression.Bind needs a settable property, so a get-only one keeps what the
+                // constructor gave it. The query is lazy and is enumerated again by Any and
+                // MemberInit.
+                IEnumerable<MemberBinding> bindings = type.GetProperties().Where(p => p.CanWrite && (
                         Attribute.IsDefined(p, typeof(DefaultValueAttribute))
                         || p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(List<>)
                         || p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(Dictionary<,>)
-                        || p.PropertyType.IsArray
+                        || p.PropertyType.IsArray)
                  ).Select(p =>
                     Expression.Bind(p, BuildDefaultValueConstantExpression(p))
                 );
@@ -141,9 +141,9 @@ namespace Util.Common.Json {
             var parm_value = Expression.Parameter(typeof(object), "value");
             var parm_memberName = Expression.Parameter(typeof(string), "memberName");
             var switchCases = new List<SwitchCase>();
-            // Public fields are matched by their plain name. JsonIgnore and JsonProperty are not
-            // checked for them.
-            foreach (var memberInfo in type.GetFields(BindingFlags.Public | BindingFlags.Instance)) {
+            // Public fields but readonly ones are matched by their plain name. JsonIgnore and
+            // JsonProperty are not checked for them.
+            foreach (var memberInfo in type.GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => !f.IsInitOnly)) {
                 var readValueExpression = BuildReadValueExpression(memberInfo.FieldType, parm_jsonReader);
                 var memberName = memberInfo.Name;
                 switchCases.Add(Expression.SwitchCase(
@@ -200,6 +200,10 @@ namespace Util.Common.Json {
         /// </summary>
         public static Expression BuildReadValueExpression(Type contractType, ParameterExpression jsonReader) {
             Expression body;
+            // An enum over another type than int reads its underlying number and converts it.
+            if (contractType.IsEnum && Type.GetTypeCode(contractType) != TypeCode.Int32) {
+                return Expression.Convert(BuildReadValueExpression(Enum.GetUnderlyingType(contractType), jsonReader), contractType);
+            }
             // A nested type's reader is chosen from its TypeCode. An enum whose underlying type is
             // int also has TypeCode Int32, so IsEnum must be checked inside that case.
             switch (Type.GetTypeCode(contractType)) {
@@ -330,6 +334,8 @@ namespace Util.Common.Json {
             var parm_value = Expression.Parameter(typeof(object), "value");
             var parm_jsonWriter = Expression.Parameter(typeof(JsonWriter), "jsonWriter");
             var list = new List<Expression>();
+            // A new instance shows the values that reading starts from
+            object newInstance = type.IsAbstract ? null : BuildNewInstanceFunctor(type)();
 
             list.Add(Expression.Assign(var_obj, Expression.Convert(parm_value, type)));
             // Fields are always written, even when they hold a default value.
@@ -374,12 +380,16 @@ namespace Util.Common.Json {
                         ));
                 }
                 else {
-                    // Any other property is written only when it differs from the value
-                    // BuildDefaultValueConstantExpression gives. For example, an int marked
-                    // DefaultValue(10) that holds 10 is left out, and BuildNewInstanceFunctor
-                    // restores the 10 on reading.
+                    // Any other property is written only when it differs from the value a new
+                    // instance holds, or BuildDefaultValueConstantExpression gives where there is
+                    // none. For example, an int marked DefaultValue(10) or set to 10 by the
+                    // constructor that holds 10 is left out, and BuildNewInstanceFunctor restores
+                    // the 10 on reading.
+                    var defaultValue = newInstance != null && memberInfo.CanWrite
+                        ? Expression.Constant(memberInfo.GetValue(newInstance), memberInfo.PropertyType)
+                        : BuildDefaultValueConstantExpression(memberInfo);
                     list.Add(Expression.IfThen(
-                        Expression.NotEqual(Expression.Property(var_obj, memberInfo), BuildDefaultValueConstantExpression(memberInfo)),
+                        Expression.NotEqual(Expression.Property(var_obj, memberInfo), defaultValue),
                         Expression.Block(memberExpression, writeValueExpression)));
                 }
             }
@@ -394,6 +404,9 @@ namespace Util.Common.Json {
         /// </summary>
         public static Expression BuildWriteValueExpression(Type contractType, ParameterExpression jsonWriter, Expression value) {
             Expression body;
+            if (contractType.IsEnum && Type.GetTypeCode(contractType) != TypeCode.Int32) {
+                return BuildWriteValueExpression(Enum.GetUnderlyingType(contractType), jsonWriter, Expression.Convert(value, Enum.GetUnderlyingType(contractType)));
+            }
             switch (Type.GetTypeCode(contractType)) {
             case TypeCode.Int32:
                 if (contractType.IsEnum) {
