@@ -34,7 +34,12 @@ export PATH=$root/stubs/commands:$PATH
 export SystemRoot=$root/stubs/windows
 export MONO_EVENTLOG_TYPE=local:$scratch/eventlog
 mkdir -p "$scratch/eventlog/Application" "$scratch/server"
-python3 stubs/server.py "$scratch/server" > "$scratch/port" &
+# The download servers' certificate, trusted by Mono through a user store of this run
+openssl req -x509 -newkey rsa:2048 -nodes -days 2 -subj /CN=stand-in -addext subjectAltName=DNS:updates.example,DNS:static.example \
+  -keyout "$scratch/key.pem" -out "$scratch/cert.pem" 2> /dev/null
+export XDG_CONFIG_HOME=$scratch/config
+cert-sync --quiet --user "$scratch/cert.pem"
+python3 stubs/server.py "$scratch/server" "$scratch/cert.pem" "$scratch/key.pem" > "$scratch/port" &
 server=$!
 trap 'kill $server; rm -rf "$scratch"' EXIT
 until [ -s "$scratch/port" ]; do sleep 0.1; done

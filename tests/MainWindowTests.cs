@@ -123,6 +123,10 @@ namespace MQELDiagnostics.Tests
 
         Assert.False(Ui.Control<GroupBox>(window, "groupBoxDisplay").Enabled);
         Assert.Equal("1920 x 1080", Ui.Control<ComboBox>(window, "comboBoxResolution").SelectedItem);
+
+        Ui.Click(window, "buttonOK");
+        Assert.False(window.Visible);
+        Assert.False(File.Exists(ui[SettingsPath]));
       });
     }
 
@@ -158,6 +162,11 @@ namespace MQELDiagnostics.Tests
         Assert.Equal(100, Ui.Control<NumericUpDown>(reopened, "advancedFPSClamping").Value);
         Assert.False(Ui.Control<CheckBox>(reopened, "advancedVSync").Checked);
         Assert.Equal(2, Ui.Control<ComboBox>(reopened, "advancedShadowsQuality").SelectedIndex);
+
+        // Repair deletes the file; OK writes it anew
+        File.Delete(ui[SettingsPath]);
+        Ui.Click(reopened, "buttonOK");
+        Assert.Equal("2", ReadSettings(ui[SettingsPath]).Dictionary["WindowType"].Value);
       });
     }
 
@@ -207,6 +216,11 @@ namespace MQELDiagnostics.Tests
         Ui.Click(window, "buttonRestoreUltra");
         Assert.Equal("0", ReadSettings(ui[SettingsPath]).Dictionary["DefaultLevel"].Value);
         Assert.Equal(3, Ui.Control<ComboBox>(window, "advancedShadowsQuality").SelectedIndex);
+
+        // Repair deletes the file; a level's settings take its place
+        File.Delete(ui[SettingsPath]);
+        Ui.Click(window, "buttonRestoreLow");
+        Assert.Equal(ReadSettings(ui[@"GameData\Config\Game\_LowEngineSettings.json"]).ShadowQuality, ReadSettings(ui[SettingsPath]).ShadowQuality);
       });
     }
 
@@ -254,6 +268,12 @@ namespace MQELDiagnostics.Tests
           Assert.Matches("Warning\tMQELDiagnosticsTests\t" + marker, text("ApplicationEventLog.txt"));
           Assert.Matches(Process.GetCurrentProcess().Id + "\t.*\n\t/.*mono", text("Processes.txt"));
         }
+
+        // A desktop folder that can't be made fails the export, which says so
+        Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", ui["Launcher.log"]);
+        Ui.Click(window, "buttonExport");
+        ui.PumpUntil(() => ui.Said("Export failed"));
+        Assert.True(Ui.Control<GroupBox>(window, "groupBoxTroubleshooting").Enabled);
       });
     }
 

@@ -106,6 +106,7 @@ namespace MQELDiagnostics.Tests
         byte[] newTool = File.ReadAllBytes(Path.Combine(Build, "DXSetup.exe"));
         string exe = Install(ui, "0123456789abcdef0123456789abcdef", Tuple.Create("MQELDiagnostics.exe", newTool), Tuple.Create("Notes.txt", new byte[] { 50 }));
         byte[] oldTool = File.ReadAllBytes(exe);
+        File.WriteAllText(exe + ".patcher", "An earlier update's backup");
 
         string status = RunPatcher();
 

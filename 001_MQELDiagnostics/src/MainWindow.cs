@@ -181,7 +181,10 @@ namespace MQELDiagnostics
     {
       if(MessageBox.Show(this, string.Format("This will replace your current settings with the default '{0}' settings.  Are you sure?", level), "Overwrite settings", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.OK)
       {
-        File.Copy(EngineSettingsPath, @"..\GameData\Config\Game\EngineSettings.json.bak", true);
+        if(File.Exists(EngineSettingsPath))
+        {
+          File.Copy(EngineSettingsPath, @"..\GameData\Config\Game\EngineSettings.json.bak", true);
+        }
         File.Copy(string.Format(@"..\GameData\Config\Game\_{0}EngineSettings.json", level), EngineSettingsPath, true);
 
         // Have to set all the old ones back to engine before we write it out
@@ -294,6 +297,12 @@ namespace MQELDiagnostics
       groupBoxTroubleshooting.Enabled = true;
       progressBarExport.Visible = false;
 
+      if(e.Error != null)
+      {
+        MessageBox.Show(e.Error.Message, "Export failed");
+        return;
+      }
+
       MessageBox.Show(string.Format("File created at '{0}'.", e.Result.ToString()), "Export finished");
     }
 
@@ -358,6 +367,12 @@ namespace MQELDiagnostics
       groupBoxTroubleshooting.Enabled = true;
       progressBarExport.Visible = false;
 
+      if(e.Error != null)
+      {
+        MessageBox.Show(e.Error.Message, "Repair failed");
+        return;
+      }
+
       MessageBox.Show("Repair completed, restart the game and log in.", "Repair finished");
     }
 
@@ -393,6 +408,13 @@ namespace MQELDiagnostics
 
     private void buttonOK_Click(object sender, EventArgs e)
     {
+      // Without a settings file there is nothing to save
+      if(settings == null)
+      {
+        Close();
+        return;
+      }
+
       if(MessageBox.Show(this, "This will overwrite your display settings with the options selected.  Are you sure?", "Save settings", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.Cancel)
       {
         return;
@@ -461,7 +483,10 @@ namespace MQELDiagnostics
         }
       }
 
-      File.Copy(EngineSettingsPath, @"..\GameData\Config\Game\EngineSettings.json.bak", true);
+      if(File.Exists(EngineSettingsPath))
+      {
+        File.Copy(EngineSettingsPath, @"..\GameData\Config\Game\EngineSettings.json.bak", true);
+      }
       using(FileStream stream = File.Create(EngineSettingsPath))
       {
         JsonWriter writer = new JsonWriter(stream, true);
@@ -547,7 +572,13 @@ namespace MQELDiagnostics
 
               // Clean up
               Directory.Delete(destFolder, true);
-
+            }
+            catch(SystemException ex)
+            {
+              MessageBox.Show(this, ex.Message, "Error");
+            }
+            finally
+            {
               // Restore controls
               progressBarExport.Visible = false;
               groupBoxAdvanced.Enabled = true;
@@ -556,14 +587,10 @@ namespace MQELDiagnostics
               groupBoxTroubleshooting.Enabled = true;
               checkBoxAdvanced.Enabled = true;
             }
-            catch(SystemException ex)
-            {
-              MessageBox.Show(this, ex.Message, "Error");
-            }
           };
           
           // Start downloading
-          client.DownloadFileAsync(new Uri(@"http://static.example/tools/directx_Jun2010_redist.zip"), destFileName);
+          client.DownloadFileAsync(new Uri(@"https://static.example/tools/directx_Jun2010_redist.zip"), destFileName);
         }
       }
       catch(SystemException ex)

@@ -71,7 +71,7 @@ namespace MQELDiagnostics
                     }
                     
                     // download new version
-                    webClient.DownloadFile("http://updates.example/mqel/mightyquest/Tools/" + ZipFileName, ZipFileName);
+                    webClient.DownloadFile("https://updates.example/mqel/mightyquest/Tools/" + ZipFileName, ZipFileName);
 
                     textBoxStatus.AppendText("Extracting..." + Environment.NewLine);
                     Application.DoEvents();
@@ -88,6 +88,8 @@ namespace MQELDiagnostics
                             }
                             if (File.Exists(entry.FileName))
                             {
+                                // The backup of an earlier update gives way to this one
+                                File.Delete(entry.FileName + BackupExtension);
                                 File.Move(entry.FileName, entry.FileName + BackupExtension);
                                 File.Delete(entry.FileName);
                                 backupFiles.Add(entry.FileName + BackupExtension);
@@ -157,7 +159,7 @@ namespace MQELDiagnostics
                     byte[] hash = md5.ComputeHash(fs);
                     for (int i = 0; i < hash.Length; i++) currentHash += hash[i].ToString("x2");
                 }
-                string newHash = webClient.DownloadString("http://updates.example/mqel/mightyquest/Tools/" + "MQELDiagnostics.md5");
+                string newHash = webClient.DownloadString("https://updates.example/mqel/mightyquest/Tools/" + "MQELDiagnostics.md5");
                 if (currentHash == newHash)
                 {
                     return false;
