@@ -29,7 +29,7 @@ class Handler(http.server.BaseHTTPRequestHandler):
             self.send_error(502)
             return
         host = self.headers["Host"].split(":")[0]
-        path = os.path.join(folder, host, urllib.parse.unquote(urllib.parse.urlsplit(self.path).path).lstrip("/"))
+        path = os.path.join(folder, host, urllib.parse.unquote(self.path).lstrip("/"))
         if not os.path.isfile(path):
             self.send_error(404)
             return
