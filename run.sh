@@ -19,13 +19,13 @@ headless()
 
 mkdir -p stubs/bin
 gcc -shared -fPIC -o stubs/bin/libuser32.so stubs/user32/user32.c
-for project in 001_MQELDiagnostics/MQELDiagnostics.csproj 001_MQELDiagnostics/Updater/MQELDiagnosticsUpdater.csproj stubs/DXSetup/DXSetup.csproj; do
+for project in MQELDiagnostics/MQELDiagnostics.csproj MQELDiagnostics/Updater/MQELDiagnosticsUpdater.csproj stubs/DXSetup/DXSetup.csproj; do
   dotnet build -nologo -v q -clp:NoSummary "$project"
 done
 # Restored here, as the stand-in server below serves no package registry
 [ "$mode" != test ] || dotnet restore -v q tests
-tool=$root/001_MQELDiagnostics/bin/Debug/net48
-updater=$root/001_MQELDiagnostics/Updater/bin/Debug/net48
+tool=$root/MQELDiagnostics/bin/Debug/net48
+updater=$root/MQELDiagnostics/Updater/bin/Debug/net48
 
 scratch=$(mktemp -d)
 export MONO_IOMAP=all
