@@ -35,8 +35,8 @@ namespace Util.Common.Json
         private static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         private readonly Stream stream;
-        private Encoding UTF8Encoding = Encoding.UTF8;
-        private Encoding ASCIIEncoding = Encoding.ASCII;
+        private Encoding utf8Encoding = Encoding.UTF8;
+        private Encoding asciiEncoding = Encoding.ASCII;
         private byte[] stringBuffer = new byte[INITIAL_BUFFER_SIZE];
 
         private byte currentByte;
@@ -223,8 +223,7 @@ namespace Util.Common.Json
             }
             // Integer and fraction parts are added together only at the end. "12.5" gives value
             // 12, decimalValue 5, divisor 10, so the result is 12.5.
-            float result = ((float)value + (float)(decimalValue / decimalDivisor)) * sign;
-            return result;
+            return ((float)value + (float)(decimalValue / decimalDivisor)) * sign;
         }
 
         public double ReadDouble() {
@@ -272,8 +271,7 @@ namespace Util.Common.Json
                 }
                 Advance();
             }
-            double result = ((double)value + (double)decimalValue / decimalDivisor) * sign;
-            return result;
+            return (value + decimalValue / decimalDivisor) * sign;
         }
 
         public T[] ReadArray<T>(Func<JsonReader, T> itemReader) {
@@ -373,8 +371,7 @@ namespace Util.Common.Json
             // The offset is added to the milliseconds in the direction of its sign, and the sum
             // times 10000 gives ticks from the Unix epoch in UTC. For example 1000 ms with "+0100"
             // gives 1000 + 3600000 ms, which is 36010000000 ticks.
-            var tmp = result + (offset * direction);
-            return UnixEpoch.AddTicks(tmp * 10000);
+            return UnixEpoch.AddTicks((result + offset * direction) * TimeSpan.TicksPerMillisecond);
         }
 
         public T ReadEnum<T>() where T : struct {
@@ -389,9 +386,7 @@ namespace Util.Common.Json
             string value = this.ReadUnescapedString();
             // Dictionary keys hold enum names, not numbers. Enum.Parse throws if the name is
             // unknown, and the match is case-sensitive.
-            T result = (T)Enum.Parse(typeof(T), value);
-
-            return result;
+            return (T)Enum.Parse(typeof(T), value);
         }
 
         public Dictionary<K, V> ReadDictionary<K, V>(Func<JsonReader, K> keyReader, Func<JsonReader, V> valueReader) {
@@ -425,9 +420,7 @@ namespace Util.Common.Json
             // An empty object still builds an instance, so the result is never null unless the
             // input is null.
             if(Accept('}')) {
-                converter = GetConverter(type);
-                obj = converter.NewInstance();
-                return obj;
+                return GetConverter(type).NewInstance();
             }
 
             string memberName = ReadUnescapedString();
@@ -565,7 +558,7 @@ namespace Util.Common.Json
             // This steps over the closing quote. At end of input currentByte is already 0 and
             // stays 0.
             Advance();
-            return UTF8Encoding.GetString(stringBuffer, 0, index);
+            return utf8Encoding.GetString(stringBuffer, 0, index);
         }
 
         public Color ReadColor() {
@@ -621,7 +614,7 @@ namespace Util.Common.Json
                 Advance();
             }
             Advance();
-            return ASCIIEncoding.GetString(stringBuffer, 0, index);
+            return asciiEncoding.GetString(stringBuffer, 0, index);
         }
 
         private char ReadUnicodeChar() {
@@ -811,8 +804,8 @@ namespace Util.Common.Json
         }
 
         private string FormatMessage(string messageTemplate, params object[] parameters) {
-            string locationNoteate = string.Format("{0}({1},{2}) ", GetFilepath(), currentLine, currentCol);
-            return locationNoteate + string.Format(messageTemplate, parameters);
+            string location = string.Format("{0}({1},{2}) ", GetFilepath(), currentLine, currentCol);
+            return location + string.Format(messageTemplate, parameters);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Util.Common.Json {
 
         private readonly Stream stream;
         private readonly bool indented;
-        private Encoding UTF8Encoding = Encoding.UTF8;
+        private Encoding utf8Encoding = Encoding.UTF8;
         private int depth = 0;
         // Whether the object or array being written has no member or item yet.
         private bool first = true;
@@ -254,7 +254,7 @@ namespace Util.Common.Json {
         }
 
         private void Write(string text) {
-            byte[] bytes = UTF8Encoding.GetBytes(text);
+            byte[] bytes = utf8Encoding.GetBytes(text);
             stream.Write(bytes, 0, bytes.Length);
         }
     }
