@@ -13,9 +13,9 @@ namespace Util.Common.Json {
     /// </summary>
     public static class JsonSerializationCompiler {
         /// <summary>
-        /// 动态类型模块范围名称
+        /// The core library's module scope name; properties that its types declare are not written
         /// </summary>
-        private const string RunTypeModuleScopeName = "CommonLanguageRuntimeLibrary";
+        private const string RuntimeLibraryScopeName = "CommonLanguageRuntimeLibrary";
         /// <summary>
         /// 创建类型的实例
         /// </summary>
@@ -271,10 +271,9 @@ namespace Util.Common.Json {
                         );
                 }
                 else if (contractType.IsGenericType && contractType.GetGenericTypeDefinition() == typeof(Nullable<>)) {
-                    var contractTypeArgument = (contractType.GetGenericArguments())[0];
+                    var contractTypeArgument = contractType.GetGenericArguments()[0];
                     var readValueExpression = BuildReadValueExpression(contractTypeArgument, jsonReader);
-                    var contractTypeNullable = typeof(Nullable<>).MakeGenericType(contractTypeArgument);
-                    var methodInfo = contractTypeNullable.GetMethod("op_Implicit", new Type[] { contractTypeArgument });
+                    var methodInfo = contractType.GetMethod("op_Implicit", new Type[] { contractTypeArgument });
                     body = Expression.Call(methodInfo, readValueExpression);
                 }
                 else if (contractType.IsClass) {
@@ -346,7 +345,7 @@ namespace Util.Common.Json {
             foreach (var memberInfo
                 in
                 type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                .Where(p => p.CanRead && !Attribute.IsDefined(p, typeof(JsonIgnoreAttribute)) && p.DeclaringType.Module.ScopeName != RunTypeModuleScopeName)) {
+                .Where(p => p.CanRead && !Attribute.IsDefined(p, typeof(JsonIgnoreAttribute)) && p.DeclaringType.Module.ScopeName != RuntimeLibraryScopeName)) {
                 string memberName;
                 if (Attribute.IsDefined(memberInfo, typeof(JsonPropertyAttribute))) {
                     memberName = ((JsonPropertyAttribute)Attribute.GetCustomAttribute(memberInfo, typeof(JsonPropertyAttribute))).PropertyName;
