@@ -153,7 +153,7 @@ namespace MQELDiagnostics
             using (WebClient webClient = new WebClient())
             {
                 string currentHash = "";
-                MD5CryptoServiceProvider md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
+                MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
                 using (FileStream fs = File.OpenRead(ToolFileName))
                 {
                     byte[] hash = md5.ComputeHash(fs);
