@@ -426,7 +426,7 @@ namespace MQELDiagnostics
         settings.Dictionary["ScreenSize"].Value = (comboBoxResolution.SelectedIndex + 1).ToString();
       }
 
-      settings.Dictionary["WindowType"].Value = (comboBoxWindowType.SelectedIndex).ToString();
+      settings.Dictionary["WindowType"].Value = comboBoxWindowType.SelectedIndex.ToString();
 
       if(checkBoxAdvanced.Checked)
       {
